@@ -62,6 +62,8 @@ namespace ConsoleMPM
                     Console.WriteLine("Please choose 1 or 2 number!");
                     Program.Main(new string[0]);
                     break;
+                case null:
+                    break;
 
             }
 
@@ -150,7 +152,17 @@ namespace ConsoleMPM
 
                 UnitModel _UnitModel = new UnitModel();
                 string _strConn = DBConfig.MMS_KONVE_CONSTRING;
-                IList<Unit> _UnitList = _UnitModel.GetUnitList(_strConn);
+                IList<Unit> _UnitList;
+                try
+                {
+                    _UnitList = _UnitModel.GetUnitList(_strConn);
+                }
+                catch (Exception ex)
+                {
+                    Console.WriteLine(ex.Message);
+                    Program.xGlobals._ZZZMPM.KeyPadAction();
+                    return;
+                }
                 xGlobals.TotalUnit = _UnitList.Count();
                 Console.WriteLine("Total Unit => " + xGlobals.TotalUnit);
 
@@ -217,12 +229,12 @@ namespace ConsoleMPM
                     {
                         Console.WriteLine("Truncate table XXPNM_STG_PASST gagal...");
                     }
+                    Program.xGlobals._ZZZModel.MonitorBotStoping();
                 }
                 else
                 {
                     Console.WriteLine("Bot still running...");
                 }
-                Program.xGlobals._ZZZModel.MonitorBotStoping();
                 Program.xGlobals._ZZZMPM.KeyPadAction();
              
             }

@@ -45,9 +45,8 @@ namespace ConsoleMPM.Controller
                 IList<Tanggal> _Tanggal = tanggals();
                 Program.xGlobals._ZZZModel.MonitorBotRunning();
                 string result = Program.xGlobals._ZZZModel.InsertTableStaging(_Tanggal[0].tanggal1, _Tanggal[0].tanggal2);
-                if (result == "1")
+                if (result == "1" && Program.xGlobals._ZZZModel.InsertToOracleStaging() == "1")
                 {
-                    Program.xGlobals._ZZZModel.InsertToOracleStaging();
                     Console.WriteLine("\r\n ...INSERT TO [ORACLE_STG] SELESAI... \n");
                 }
                 else
@@ -55,12 +54,12 @@ namespace ConsoleMPM.Controller
                     Console.WriteLine("\r\n ...INSERT TO [ORACLE_STG] GAGAL... \n");
                 }
                 Console.WriteLine("=====================================================");
+                Program.xGlobals._ZZZModel.MonitorBotStoping();
             }
             else
             {
                 Console.WriteLine("Bot still running...");
             }
-            Program.xGlobals._ZZZModel.MonitorBotStoping();
             KeyPadAction();
         }
         public void KeyPadAction()

@@ -1,3 +1,4 @@
+using System;
 using System.Data.SqlClient;
 using ConsoleMPM.Config;
 
@@ -16,8 +17,9 @@ namespace ConsoleMPM.Factory
                 _conn.ConnectionString = _connString;
                 _conn.Open();
             }
-            catch (SqlException)
+            catch (SqlException ex)
             {
+                Console.WriteLine(ex.Message);
             }
             return _conn;
         }

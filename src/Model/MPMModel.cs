@@ -180,6 +180,8 @@ namespace ConsoleMPM.Model
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.ExecuteNonQuery();
 
+                result = "1";
+
             }
             catch
             {

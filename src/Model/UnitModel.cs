@@ -29,7 +29,7 @@ namespace ConsoleMPM.Model
             }
             catch
             {
-
+                throw;
             }
             finally
             {

@@ -58,6 +58,7 @@ namespace ConsoleMPM.Tests
             string output = Run("3\n2\n");
             Assert.Contains("Please choose 1 or 2 number!\nConsole Menu", output);
             Assert.Contains("Total Unit => 2", output);
+            Assert.EndsWith("Please choose Menu = ", Run("3\n"));
         }
 
         [Fact]
@@ -85,15 +86,28 @@ namespace ConsoleMPM.Tests
         {
             Sql("KONVE", "update monitor_bot set status = 1");
             Assert.Contains("Bot still running...", Run("2\n"));
+            Assert.Contains("Bot still running...", Run("1\n"));
             Assert.Equal("", Sql("ORACLE_STG", Migrated));
+            Assert.Equal("1", Sql("KONVE", "select status from monitor_bot"));
+            Sql("KONVE", "update monitor_bot set status = 0");
+
+            Sql("ORACLE_STG", "alter table XXPNM_STG_PASST rename to OLD_PASST");
+            Assert.Contains("INSERT TO [ORACLE_STG] GAGAL", Run("1\n"));
+            Sql("ORACLE_STG", "alter table OLD_PASST rename to XXPNM_STG_PASST");
 
             Sql("KONVE", "delete from ZZZ");
             Assert.Contains("INSERT TO [ORACLE_STG] GAGAL", Run("1\n"));
             Assert.Equal("", Sql("ORACLE_STG", Migrated));
 
             Sql("MMS_KONVE", "update Unit set PWDUnit = (select PWDUnit from Unit where KodeUnit = 'U01') where KodeUnit = 'U02'");
-            Assert.Matches(@"\[MMS_U02\]\.+\[Failed\]", Run("2\n"));
+            string output = Run("2\n");
+            Assert.Matches(@"\[MMS_U02\]\.+\[Failed\]", output);
+            Assert.Contains("Login failed for user 'mms_u02'", output);
             Assert.Equal("U01-001", Sql("ORACLE_STG", Migrated));
+
+            Sql("MMS_KONVE", "update Unit set Orders = null where KodeUnit = 'U02'");
+            Assert.DoesNotContain("SELESAI", Run("2\n"));
+            Assert.Equal("U01-001", Sql("INT_KONVE", Migrated));
 
             SetMmsKonveIp("nohost.invalid");
             try

@@ -33,8 +33,8 @@ namespace ConsoleMPM
             public static int TotalUnit = 0;
             public static int yMax = Console.WindowHeight;
             public static int xMax = Console.WindowWidth;
-            public static ZZZMPM_Controller _ZZZMPM = new ZZZMPM_Controller();
-            public static MPMModel _ZZZModel = new MPMModel();
+            public static MPMController _MPMController = new MPMController();
+            public static MPMModel _MPMModel = new MPMModel();
             public static UnitModel _UnitModel = new UnitModel();
             
 
@@ -89,8 +89,8 @@ namespace ConsoleMPM
                 Console.WriteLine("[OK]");
                 Console.ResetColor();
                 msg = "Succeed";
-                Program.xGlobals._ZZZModel.LogMonitoring(msg);
-                xGlobals._ZZZMPM.RunLKMS();
+                Program.xGlobals._MPMModel.LogMonitoring(msg);
+                xGlobals._MPMController.RunLKMS();
             }
             else if (pingIp == true && pingIpTrnKonve == false)
             {
@@ -160,25 +160,25 @@ namespace ConsoleMPM
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.Message);
-                    Program.xGlobals._ZZZMPM.KeyPadAction();
+                    Program.xGlobals._MPMController.KeyPadAction();
                     return;
                 }
                 xGlobals.TotalUnit = _UnitList.Count();
                 Console.WriteLine("Total Unit => " + xGlobals.TotalUnit);
 
-                int _cKey = Program.xGlobals._ZZZModel.CekMonitorBot();
+                int _cKey = Program.xGlobals._MPMModel.CekMonitorBot();
 
                 if (_cKey == 0)
                 {
-                    IList<Tanggal> _Tanggal = xGlobals._ZZZMPM.tanggals();
+                    IList<Tanggal> _Tanggal = xGlobals._MPMController.tanggals();
                     xGlobals.tgl_1 = _Tanggal[0].tanggal1;
                     xGlobals.tgl_2 = _Tanggal[0].tanggal2;
 
                     msg = "Succeed";
-                    xGlobals._ZZZModel.LogMonitoring(msg);
+                    xGlobals._MPMModel.LogMonitoring(msg);
 
 
-                    int varx = Program.xGlobals._ZZZModel.KosongkanXXPNM_STG_PASST();
+                    int varx = Program.xGlobals._MPMModel.KosongkanXXPNM_STG_PASST();
 
                     if (varx != 0)
                     {
@@ -213,7 +213,7 @@ namespace ConsoleMPM
                         Console.WriteLine("\r\n PROSES KONSOLIDASI SELESAI... \n");
                         Console.WriteLine("=====================================================");
 
-                        string result = Program.xGlobals._ZZZModel.prosessMigrateToSTG();
+                        string result = Program.xGlobals._MPMModel.prosessMigrateToSTG();
                         if (result == "1")
                         {
                             Console.WriteLine("\r\n ...MIGRATE TO [10.61.3.47].[ORACLE_STG] SELESAI... \n");
@@ -229,13 +229,13 @@ namespace ConsoleMPM
                     {
                         Console.WriteLine("Truncate table XXPNM_STG_PASST gagal...");
                     }
-                    Program.xGlobals._ZZZModel.MonitorBotStoping();
+                    Program.xGlobals._MPMModel.MonitorBotStoping();
                 }
                 else
                 {
                     Console.WriteLine("Bot still running...");
                 }
-                Program.xGlobals._ZZZMPM.KeyPadAction();
+                Program.xGlobals._MPMController.KeyPadAction();
              
             }
             else
@@ -266,7 +266,7 @@ namespace ConsoleMPM
 
 
             conn = "Server=" + _unit.IPUnit + ";Database=" + _unit.DBUnit + ";User ID=" + _unit.USRUnit + ";Password=" + vsPswd + ";Trusted_Connection=False;MultipleActiveResultSets=True;Connection Timeout=60;Max Pool Size=200;Min Pool Size=20";
-            Program.xGlobals._ZZZMPM.RunMMS(conn, xGlobals.tgl_1, xGlobals.tgl_2);
+            Program.xGlobals._MPMController.RunMMS(conn, xGlobals.tgl_1, xGlobals.tgl_2);
 
             lock (locker)
             {

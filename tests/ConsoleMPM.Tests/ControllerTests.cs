@@ -11,7 +11,7 @@ namespace ConsoleMPM.Tests
         public void TanggalsIsFirstOfYesterdaysMonthToYesterday()
         {
             DateTime yesterday = DateTime.Today.AddDays(-1);
-            Tanggal period = Assert.Single(new ZZZMPM_Controller().tanggals());
+            Tanggal period = Assert.Single(new MPMController().tanggals());
             Assert.Equal(yesterday.ToString("yyyyMM") + "01", period.tanggal1);
             Assert.Equal(yesterday.ToString("yyyyMMdd"), period.tanggal2);
         }

@@ -5,7 +5,7 @@ using ConsoleMPM.Entity;
 
 namespace ConsoleMPM.Controller
 {
-    class ZZZMPM_Controller
+    class MPMController
     {
         public IList<Tanggal> tanggals()
         {
@@ -19,8 +19,8 @@ namespace ConsoleMPM.Controller
             SqlConnectionStringBuilder _conn = new SqlConnectionStringBuilder(conn);
             string txtUnit = "Konsolidasi data [" + _conn.DataSource + "].[" + _conn.InitialCatalog + "]";
 
-            Program.xGlobals._ZZZModel.MonitorBotRunning();
-            string result = Program.xGlobals._ZZZModel.InsertTableMMS2Staging(conn, tgl1, tgl2);
+            Program.xGlobals._MPMModel.MonitorBotRunning();
+            string result = Program.xGlobals._MPMModel.InsertTableMMS2Staging(conn, tgl1, tgl2);
             lock (this)
             {
                 if (result == "1")
@@ -40,12 +40,12 @@ namespace ConsoleMPM.Controller
         }
         public void RunLKMS()
         {
-            if (Program.xGlobals._ZZZModel.CekMonitorBot() == 0)
+            if (Program.xGlobals._MPMModel.CekMonitorBot() == 0)
             {
                 IList<Tanggal> _Tanggal = tanggals();
-                Program.xGlobals._ZZZModel.MonitorBotRunning();
-                string result = Program.xGlobals._ZZZModel.InsertTableStaging(_Tanggal[0].tanggal1, _Tanggal[0].tanggal2);
-                if (result == "1" && Program.xGlobals._ZZZModel.InsertToOracleStaging() == "1")
+                Program.xGlobals._MPMModel.MonitorBotRunning();
+                string result = Program.xGlobals._MPMModel.InsertTableStaging(_Tanggal[0].tanggal1, _Tanggal[0].tanggal2);
+                if (result == "1" && Program.xGlobals._MPMModel.InsertToOracleStaging() == "1")
                 {
                     Console.WriteLine("\r\n ...INSERT TO [ORACLE_STG] SELESAI... \n");
                 }
@@ -54,7 +54,7 @@ namespace ConsoleMPM.Controller
                     Console.WriteLine("\r\n ...INSERT TO [ORACLE_STG] GAGAL... \n");
                 }
                 Console.WriteLine("=====================================================");
-                Program.xGlobals._ZZZModel.MonitorBotStoping();
+                Program.xGlobals._MPMModel.MonitorBotStoping();
             }
             else
             {

@@ -77,7 +77,7 @@ namespace ConsoleMPM.Tests
         public void LkmsConsoleStagesTheLoansOfThePeriod()
         {
             Assert.Contains("INSERT TO [ORACLE_STG] SELESAI", Run("1\n"));
-            Assert.Equal("LKMS-001", Sql("KONVE", "select NO_REKENING from STG_ZZZ"));
+            Assert.Equal("LKMS-001", Sql("KONVE", "select NO_REKENING from STG_Loan"));
             Assert.Equal("LKMS-001", Sql("ORACLE_STG", Migrated));
         }
 
@@ -95,7 +95,7 @@ namespace ConsoleMPM.Tests
             Assert.Contains("INSERT TO [ORACLE_STG] GAGAL", Run("1\n"));
             Sql("ORACLE_STG", "alter table OLD_PASST rename to XXPNM_STG_PASST");
 
-            Sql("KONVE", "delete from ZZZ");
+            Sql("KONVE", "delete from Loan");
             Assert.Contains("INSERT TO [ORACLE_STG] GAGAL", Run("1\n"));
             Assert.Equal("", Sql("ORACLE_STG", Migrated));
 

@@ -1,6 +1,6 @@
 namespace ConsoleMPM.Entity
 {
-    class ZZZ
+    class Loan
     {
         string _NO_REKENING, _Tanggal, _Kode_Cab, _JENIS_PINJAMAN, _POKOK_SALDO_AKHIR, _BUNGA_SALDO_AKHIR, _POKOK_TUNGGAKAN_AKHIR, _BUNGA_TUNGGAKAN_AKHIR, _DENDA_TUNGGAKAN_AKHIR,
             _KOLEKTIBILITAS, _KOLEK, _KOLEKT, _KOLEKTIBILITAS_RSC, _tgl_tg_pokok, _ft_pokok, _tgl_tg_bunga, _ft_bunga, _tgl_RsC, _denda_bln_ini, _accrual, _ppap, _id_account_management;
@@ -32,7 +32,7 @@ namespace ConsoleMPM.Entity
         public string ppap { get => _ppap; set => _ppap = value; }
         public string id_account_management { get => _id_account_management; set => _id_account_management = value; }
 
-        public ZZZ(string _NO_REKENING, string _Tanggal, string _Kode_Cab, string _JENIS_PINJAMAN, string _POKOK_SALDO_AKHIR, string _BUNGA_SALDO_AKHIR, string _POKOK_TUNGGAKAN_AKHIR,
+        public Loan(string _NO_REKENING, string _Tanggal, string _Kode_Cab, string _JENIS_PINJAMAN, string _POKOK_SALDO_AKHIR, string _BUNGA_SALDO_AKHIR, string _POKOK_TUNGGAKAN_AKHIR,
             string _BUNGA_TUNGGAKAN_AKHIR, string _DENDA_TUNGGAKAN_AKHIR, string _KOLEKTIBILITAS, string _KOLEK, string _KOLEKT, string _KOLEKTIBILITAS_RSC, string _tgl_tg_pokok, string _ft_pokok,
             string _tgl_tg_bunga, string _ft_bunga, int _TGK_ANGS_KE, string _tgl_RsC, string _denda_bln_ini, int _status_sup, string _accrual, string _ppap, string _id_account_management)
         {

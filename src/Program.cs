@@ -19,7 +19,7 @@ namespace ConsoleMPM
         public class DataInfo
         {
             Unit _Unit;
-            public Unit XData
+            public Unit Unit
             {
                 get => _Unit;
                 set => _Unit = value;
@@ -178,9 +178,9 @@ namespace ConsoleMPM
                     xGlobals._MPMModel.LogMonitoring(msg);
 
 
-                    int varx = Program.xGlobals._MPMModel.KosongkanXXPNM_STG_PASST();
+                    int varTruncate = Program.xGlobals._MPMModel.KosongkanXXPNM_STG_PASST();
 
-                    if (varx != 0)
+                    if (varTruncate != 0)
                     {
                         Program _Program = new Program();
                         foreach (Unit _u in _UnitList)
@@ -190,7 +190,7 @@ namespace ConsoleMPM
                                 _Program.runningTasks++;
                             }
                             DataInfo _DataInfo = new DataInfo();
-                            _DataInfo.XData = _u;
+                            _DataInfo.Unit = _u;
                             ThreadPool.QueueUserWorkItem(_Program.JobsTask, _DataInfo);
                             Thread.Sleep(1);
 
@@ -252,7 +252,7 @@ namespace ConsoleMPM
         public void JobsTask(object item)
         {
             // cast the object to the appropriate type
-            Unit _unit = ((DataInfo)item).XData;
+            Unit _unit = ((DataInfo)item).Unit;
 
             string conn = "";
 
@@ -260,9 +260,9 @@ namespace ConsoleMPM
             string strTemplate = "\rON Cab : {0} | DATABASE : {1} | ON UNIT : {2} | Data Order : {3} ";
             Console.WriteLine(strTemplate, _unit.INISIAL_CAB_INDUK, _unit.IPUnit, _unit.KodeUnit, _unit.Orders);
 
-            string vKodekUnit = (_unit.KodeUnit).ToString().Trim();
+            string vKodeUnit = (_unit.KodeUnit).ToString().Trim();
             string vPswUnit = (_unit.PWDUnit).ToString().Trim();
-            string vsPswd = _SecurityApp.DecodeDBase(ref vKodekUnit, ref vPswUnit);
+            string vsPswd = _SecurityApp.DecodeDBase(ref vKodeUnit, ref vPswUnit);
 
 
             conn = "Server=" + _unit.IPUnit + ";Database=" + _unit.DBUnit + ";User ID=" + _unit.USRUnit + ";Password=" + vsPswd + ";Trusted_Connection=False;MultipleActiveResultSets=True;Connection Timeout=60;Max Pool Size=200;Min Pool Size=20";

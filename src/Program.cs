@@ -254,18 +254,16 @@ namespace ConsoleMPM
             // cast the object to the appropriate type
             Unit _unit = ((DataInfo)item).Unit;
 
-            string conn = "";
-
             SecurityApp _SecurityApp = new SecurityApp();
             string strTemplate = "\rON Cab : {0} | DATABASE : {1} | ON UNIT : {2} | Data Order : {3} ";
             Console.WriteLine(strTemplate, _unit.INISIAL_CAB_INDUK, _unit.IPUnit, _unit.KodeUnit, _unit.Orders);
 
-            string vKodeUnit = (_unit.KodeUnit).ToString().Trim();
-            string vPswUnit = (_unit.PWDUnit).ToString().Trim();
+            string vKodeUnit = _unit.KodeUnit.Trim();
+            string vPswUnit = _unit.PWDUnit.Trim();
             string vsPswd = _SecurityApp.DecodeDBase(ref vKodeUnit, ref vPswUnit);
 
 
-            conn = "Server=" + _unit.IPUnit + ";Database=" + _unit.DBUnit + ";User ID=" + _unit.USRUnit + ";Password=" + vsPswd + ";Trusted_Connection=False;MultipleActiveResultSets=True;Connection Timeout=60;Max Pool Size=200;Min Pool Size=20";
+            string conn = "Server=" + _unit.IPUnit + ";Database=" + _unit.DBUnit + ";User ID=" + _unit.USRUnit + ";Password=" + vsPswd + ";Trusted_Connection=False;MultipleActiveResultSets=True;Connection Timeout=60;Max Pool Size=200;Min Pool Size=20";
             Program.xGlobals._MPMController.RunMMS(conn, xGlobals.tgl_1, xGlobals.tgl_2);
 
             lock (locker)

@@ -139,8 +139,8 @@ namespace ConsoleMPM.Model
                 SqlCommand cmd = new SqlCommand("sp_IM_integrasi_oracle_stg", _sqlConn);
                 cmd.CommandTimeout = 0;
                 cmd.CommandType = CommandType.StoredProcedure;
-                cmd.Parameters.Add("@yyyymmdd", SqlDbType.VarChar).Value = tanggal1.ToString();
-                cmd.Parameters.Add("@yyyymmdd1", SqlDbType.VarChar).Value = tanggal2.ToString();
+                cmd.Parameters.Add("@yyyymmdd", SqlDbType.VarChar).Value = tanggal1;
+                cmd.Parameters.Add("@yyyymmdd1", SqlDbType.VarChar).Value = tanggal2;
                 SqlParameter p1 = new SqlParameter("@RV", SqlDbType.SmallInt);
                 p1.Direction = ParameterDirection.Output;
                 SqlParameter p2 = new SqlParameter("@MSGERR", SqlDbType.VarChar, 255);
@@ -231,8 +231,8 @@ namespace ConsoleMPM.Model
                 SqlCommand cmd = new SqlCommand("sp_Integrasi_Oracle_STG", _sqlConn);
                 cmd.CommandTimeout = 0;
                 cmd.CommandType = CommandType.StoredProcedure;
-                cmd.Parameters.Add("@yyyymmdd1", SqlDbType.VarChar).Value = tanggal1.ToString();
-                cmd.Parameters.Add("@yyyymmdd2", SqlDbType.VarChar).Value = tanggal2.ToString();
+                cmd.Parameters.Add("@yyyymmdd1", SqlDbType.VarChar).Value = tanggal1;
+                cmd.Parameters.Add("@yyyymmdd2", SqlDbType.VarChar).Value = tanggal2;
 
                 cmd.ExecuteNonQuery();
 
